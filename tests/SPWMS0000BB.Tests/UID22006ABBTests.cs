@@ -63,7 +63,7 @@ namespace SPWMS0000BB.Tests
         [Fact]
         public void UnknownItemReportsEmptyHeaderAndNoRows()
         {
-            string[] arrReport = Report("", "X");
+            string[] arrReport = Report("INSERT INTO PARTBLM (ITEM_NO, PROJ_NO) VALUES ('A', 'P1');", "X");
             Assert.Contains("PARTBLM.ITEM_NO=", arrReport);
             Assert.Contains("PROJTBM.PROJ_NAME01=", arrReport);
             Assert.Equal("", arrReport[^1]);
