@@ -8,21 +8,18 @@ namespace SPWMS0000BB.Tests
 {
     public class UID22006ABBTests
     {
-        private static string NewDatabase(string sData)
-        {
-            string sDbName = Path.Combine(Directory.CreateTempSubdirectory().FullName, "SPWMS0000BB.db");
-            using SqliteConnection oConnection = new SqliteConnection("Data Source=" + sDbName);
-            oConnection.Open();
-            SqliteCommand oCommand = oConnection.CreateCommand();
-            oCommand.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "SPWMS0000BB.sql")) + sData;
-            oCommand.ExecuteNonQuery();
-            return sDbName;
-        }
-
         private static string[] Report(string sData, string sITEM_NO)
         {
+            string sDbName = Path.Combine(Directory.CreateTempSubdirectory().FullName, "SPWMS0000BB.db");
+            using (SqliteConnection oConnection = new SqliteConnection("Data Source=" + sDbName))
+            {
+                oConnection.Open();
+                SqliteCommand oCommand = oConnection.CreateCommand();
+                oCommand.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "SPWMS0000BB.sql")) + sData;
+                oCommand.ExecuteNonQuery();
+            }
             StringWriter swReport = new StringWriter();
-            AsyncHost.Start(NewDatabase(sData), sITEM_NO).WXFLite.Save(swReport);
+            AsyncHost.Start(sDbName, sITEM_NO).WXFLite.Save(swReport);
             return swReport.ToString().Split(Environment.NewLine);
         }
 
