@@ -10,7 +10,6 @@ namespace Ixlelin.UserPanel
     {
         private const string ZFILE_NAME = "UID22006ABB";
 
-        private ZZQLite objZZQLite;
         private ZZDataPermission _DataPermission = new ZZDataPermission();
         private string _FileName = "UID22006A";
         private XConvert _Convert = new XConvert(); 
