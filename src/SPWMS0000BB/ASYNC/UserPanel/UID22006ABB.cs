@@ -38,12 +38,11 @@ namespace Ixlelin.UserPanel
             }
             _WXFLite.XDeclareStart();
             QueryRows qrExists = new QueryRows(this.Trans);
-            ZZQLite oZZQLite = new ZZQLite();
             ZZSQLStatement oZZSQLStatement = new ZZSQLStatement();
             oZZSQLStatement.UID_CODE = "UID22006A";
             oZZSQLStatement.Trans = this.Trans;
             oZZSQLStatement.Process("USQL0006A");
-            oZZQLite = oZZSQLStatement.oZZQLite;
+            ZZQLite oZZQLite = oZZSQLStatement.oZZQLite;
             oZZQLite.AddWhereClause("PARTBLM", "ITEM_NO", sITEM_NO);
             oZZQLite.Make();
             qrExists.CommandText = oZZQLite.SQLStatement;
