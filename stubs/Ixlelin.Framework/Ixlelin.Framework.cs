@@ -28,9 +28,9 @@ namespace Ixlelin.Framework
 
     public class ZZTrans
     {
-        public ZZTrans(string DbName)
+        public ZZTrans(string sDbName)
         {
-            this.DbName = DbName;
+            DbName = sDbName;
             Connection = new SqliteConnection("Data Source=" + DbName);
             Connection.Open();
         }
